@@ -1,0 +1,235 @@
+using System;
+using System.Data;
+using   System.Windows;
+
+using Elcom.FiscalPrinterComm;
+
+namespace eFoxAdmin25
+{
+    public class PrintReFundNew
+    {
+
+        protected FiscalPrinter oFP;
+        protected DataTable oDt;
+
+        public String PrintState;
+        public Int32 PrintError;
+
+        protected String POZ;
+        protected String TCID;
+        protected String cUID;
+        public Decimal SumRec;
+
+
+        public EFoxLRInfo LastRecInfo;
+
+        public PrintReFundNew(FiscalPrinter xFp, DataTable xData,String xUID)
+        {
+            oFP = xFp;
+            oDt = xData;
+            cUID = xUID;
+            // Adding the VATID column changes the table passed in by the caller, so constructing
+            // twice on the same table throws a duplicate column error.
+            oDt.Columns.Add(new DataColumn("VATID", typeof(Int32)));
+
+        }
+
+        public bool CheckTaxRate()
+        {
+            bool checkTax = true;
+            Int32 taxValue = 0;
+            int vatid = 1; // Zakladna hodnota
+
+            foreach (DataRow row in oDt.Rows)
+            {
+
+                // DAKO may hold a percentage or a multiplier. A value above 2 is taken as the
+                // percentage; otherwise 1.20 becomes 120 - 100 = 20.
+                if (Convert.ToDecimal(row["DAKO"]) > 2)
+                {
+                    taxValue = (Int32)Convert.ToDecimal(row["DAKO"]);
+                }
+                else
+                {
+                    taxValue = (Int32)(Convert.ToDecimal(row["DAKO"]) * 100) - 100;
+                }
+
+                // Rates other than 20, 10 and 0 keep the VATID of the previous row, which is 1 for
+                // the first row.
+                switch (taxValue)
+                {
+                    case 20: vatid = 1; break;
+                    case 10: vatid = 2; break;
+                    case 0: vatid = 3; break;
+                }
+
+                row["VATID"] = vatid;
+
+            }
+            
+            // This always returns true, because no rate is rejected.
+            return checkTax;
+        }
+
+        public void Refund()
+        {
+            CheckTaxRate();
+            TCID = Functions.NetEfoxGetCTID();
+            // REFUND
+            Int32 errorCode = oFP.BeginFiscalReceipt(FiscalReceiptType.Refund, FiscalReceiptSettings.NonfiscalToEfoxJournal, TCID);
+
+            if (errorCode != 0)
+            {
+                PrintState = "BeginRefund Error";
+                PrintError = errorCode;
+            }
+
+            else
+            {
+
+                String cNaz = "";
+                Decimal nSum = 0;
+
+                Int32 nTax = 1;
+                SumRec = 0;
+
+                foreach (DataRow tblRow in oDt.Rows)
+                {
+                    cNaz = tblRow["NAZOV"].ToString().Trim();
+                    // The line amount is quantity times unit price, for example 2 × 3.50 = 7.00.
+                    nSum = Convert.ToDecimal(tblRow["MNOZ"]) * Convert.ToDecimal(tblRow["PREDAJ"]);
+
+                    nTax = Convert.ToInt32(tblRow["VATID"]);
+
+
+                    // The MJ column is read only when the table has more than five columns, and
+                    // this count includes the VATID column added in the constructor.
+                    if (oDt.Columns.Count > 5)
+                    {
+                        POZ = tblRow["MJ"].ToString().Trim();
+                    }
+                    else
+                    {
+                        POZ = "";
+                    }
+                    SpecialRegulationType xSR = (SpecialRegulationType)(-1);
+
+                    EFoxItemValues oIV = Functions.MEFoxItems(cNaz, nSum, nTax, Convert.ToDecimal(tblRow["MNOZ"]), xSR, Convert.ToDecimal(tblRow["PREDAJ"]), POZ, cUID);
+                    errorCode = oFP.SaleItem(ReceiptItemType.PLUItemWithVatID, oIV);
+
+                    if (errorCode != 0)
+                    {
+                        PrintState = "printRecItem Error" + errorCode.ToString() + " cNaz" ;
+                        PrintError = errorCode;
+                        // If an item fails, the method returns with the refund receipt left open.
+                        return;
+                    }
+                }
+
+                // The refund is paid with the fiscal daily revenue totalizer rather than with a
+                // sum of the rows, and that same value is stored as SumRec.
+                errorCode = oFP.GetTotalizer(EFoxCounterType.MandatoryCounter, EFoxTotalizerName.DailyTotalRevenueFiscal, 0, out decimal sumFP);
+
+                if (errorCode != 0)
+                {
+                    PrintState = "getTotalizet\tERROR " + errorCode.ToString(); 
+                    PrintError = errorCode;
+                }
+                else
+                {
+                    SumRec = sumFP;
+
+                    decimal rSumRound = 0;
+
+                    // The cash payment uses the rounded value, while the receipt total stays
+                    // unrounded.
+                    rSumRound = Functions.NetEkasaRound(sumFP);
+
+                    errorCode = oFP.Payment(sumFP, rSumRound, 1);
+
+
+                    if (errorCode != 0)
+                    {
+                        PrintState = "Payment ERROR " ; 
+                        Functions.NetEfoxMessageBox(errorCode, "Payment Error " + sumFP.ToString("F2") + " / " + rSumRound.ToString("F2")); 
+                        PrintError = errorCode;
+                    }
+                    else
+                    {
+
+                        errorCode = oFP.EndFiscalReceipt(true);
+                        if (errorCode != 0)
+                        {
+                            PrintState = "EndReceipt ERROR " + errorCode.ToString() ; 
+                            PrintError = errorCode;
+                        }
+
+                        // Last-receipt info is read even if ending the receipt failed, and the
+                        // state below then overwrites PrintState and PrintError.
+                        LastRecInfo = this.GetLastRecInfo(sumFP);
+
+                        // Only registration status 1 reports OK. Any other status is reported as
+                        // text, with PrintError left at 0.
+                        if (LastRecInfo.REGSTATUS == 1)
+                        {
+                            PrintState = "OK"; 
+                            PrintError = 0;
+                        }
+                        else
+                        {
+                            PrintState = LastRecInfo.REGSTATUS.ToString();
+                            PrintError = 0;
+                        }
+                    }
+
+                }
+            }
+        }
+
+        public EFoxLRInfo GetLastRecInfo(Decimal xSuma)
+        {
+            EFoxRegisteredReceiptInfo oLRI;
+
+            int errorCode = oFP.GetLastRegisteredReceiptInfo(out oLRI);
+
+            EFoxLRInfo oLastRetail = new EFoxLRInfo();
+
+            // A null result gives REGSTATUS -1, and Refund then reports "-1" as its state.
+            if (oLRI == null)
+            {
+                oLastRetail.REGSTATUS = -1; Functions.NetEfoxMessageBox(PrintError.ToString(), Convert.ToString(PrintState));
+                return oLastRetail;
+            }
+            else
+            {
+
+                // The date is taken from the local clock at this moment, not from the printer.
+                oLastRetail.DATUM = System.DateTime.Today.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
+
+                Int32 vDoklad = 0;
+
+                try
+                {
+                    vDoklad = oLRI.MonthlyNumber;
+                    
+                }
+                catch {  vDoklad = 0; }
+
+                oLastRetail.DOKLAD = vDoklad;
+                oLastRetail.REGSTATUS = (Int32)oLRI.RegistrationStatus;
+                oLastRetail.RECUID = oLRI.Uid;
+                oLastRetail.OKP = oLRI.Okp;
+                oLastRetail.PKP = oLRI.Pkp;
+                oLastRetail.EKASAERROR = oLRI.ServerErrorCode;
+                oLastRetail.EKASAERRORTEXT = oLRI.ServerErrorMessage;
+                oLastRetail.IDTRANSAC = TCID;
+
+                oLastRetail.SUMA = xSuma;
+                
+                return oLastRetail;
+            
+            
+            }
+        }
+   }
+}
