@@ -215,6 +215,8 @@ namespace eFoxAdmin25
             f_Ini.WriteString("EFOX", "BAUDRATE", BAUDR.Text.Trim());
             f_Ini.WriteString("EFOX", "LINKADR", LINKA.Text.Trim());
             f_Ini.WriteString("EFOX", "IPADRESA", IPA.Text.Trim());
+
+            if (lClose) { this.Close(); }
         }
 
         private void PBRC_Click(object sender, RoutedEventArgs e)

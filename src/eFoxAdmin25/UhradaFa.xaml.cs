@@ -141,7 +141,7 @@ namespace eFoxAdmin25
                     }
 
                     // end rec
-                    Functions.NetEFA.oFP.EndFiscalReceipt(true);
+                    nrErr = Functions.NetEFA.oFP.EndFiscalReceipt(true);
                     if (nrErr != 0) { Functions.NetEfoxMessageBox(nrErr, "End rec. - Faktura"); }
                     else
                     {
