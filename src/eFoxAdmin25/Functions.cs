@@ -18,7 +18,7 @@ namespace eFoxAdmin25
 
         public static void NetEfoxMessageBox(Int32 errorCode, String cCaption)
         {
-            MessageBox.Show("Error code :" + errorCode.ToString(), cCaption);
+            NetEfoxMessageBox("Error code :" + errorCode.ToString(), cCaption);
         }
 
         // A new transaction id for each receipt.
