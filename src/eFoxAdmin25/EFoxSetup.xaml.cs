@@ -178,7 +178,6 @@ namespace eFoxAdmin25
             // so it never stays open.
             if (fiscalPrinter != null)
             {
-                fiscalPrinter.SendSimpleCommand(SimpleCommand.PrintCashIn);
                 fiscalPrinter.CloseConnection();
                 fiscalPrinter = null;
             }

@@ -18,13 +18,15 @@ namespace eFoxAdmin25
 
         public void CheckFPState()
         {
-            // A connection is attempted only when none exists yet. With an existing connection,
-            // the else branch reports that the printer is not connected.
-            if (oFP == null)
+            // A connection is attempted only when none exists yet; an open one is read again.
+            if (oFP == null || this.FPConnect)
             {
-                this.FPConnect = false;
+                if (oFP == null)
+                {
+                    this.FPConnect = false;
 
-                this.ConnectFP();
+                    this.ConnectFP();
+                }
 
                 if (this.FPConnect)
                 {

@@ -54,26 +54,30 @@ namespace eFoxAdmin25
                     taxValue = (Int32)(Convert.ToDecimal(row["DAKO"]) * 100) - 100;
                 }
 
-                // Rates other than 20, 10 and 0 keep the VATID of the previous row, which is 1 for
-                // the first row.
+                // Rates other than 20, 10 and 0 fail the check.
                 switch (taxValue)
                 {
                     case 20: vatid = 1; break;
                     case 10: vatid = 2; break;
                     case 0: vatid = 3; break;
+                    default: checkTax = false; break;
                 }
 
                 row["VATID"] = vatid;
 
             }
             
-            // This always returns true, because no rate is rejected.
             return checkTax;
         }
 
         public void Refund()
         {
-            CheckTaxRate();
+            if (!CheckTaxRate())
+            {
+                PrintState = "CheckTaxRate Error";
+                PrintError = -1;
+                return;
+            }
             TCID = Functions.NetEfoxGetCTID();
             // REFUND
             Int32 errorCode = oFP.BeginFiscalReceipt(FiscalReceiptType.Refund, FiscalReceiptSettings.NonfiscalToEfoxJournal, TCID);
@@ -100,6 +104,7 @@ namespace eFoxAdmin25
                     nSum = Convert.ToDecimal(tblRow["MNOZ"]) * Convert.ToDecimal(tblRow["PREDAJ"]);
 
                     nTax = Convert.ToInt32(tblRow["VATID"]);
+                    SumRec += nSum;
 
 
                     // The MJ column is read only when the table has more than five columns, and
@@ -126,8 +131,7 @@ namespace eFoxAdmin25
                     }
                 }
 
-                // The refund is paid with the fiscal daily revenue totalizer rather than with a
-                // sum of the rows, and that same value is stored as SumRec.
+                // The refund is paid with SumRec, the sum of the rows.
                 errorCode = oFP.GetTotalizer(EFoxCounterType.MandatoryCounter, EFoxTotalizerName.DailyTotalRevenueFiscal, 0, out decimal sumFP);
 
                 if (errorCode != 0)
@@ -137,21 +141,19 @@ namespace eFoxAdmin25
                 }
                 else
                 {
-                    SumRec = sumFP;
-
                     decimal rSumRound = 0;
 
                     // The cash payment uses the rounded value, while the receipt total stays
                     // unrounded.
-                    rSumRound = Functions.NetEkasaRound(sumFP);
+                    rSumRound = Functions.NetEkasaRound(SumRec);
 
-                    errorCode = oFP.Payment(sumFP, rSumRound, 1);
+                    errorCode = oFP.Payment(SumRec, rSumRound, 1);
 
 
                     if (errorCode != 0)
                     {
                         PrintState = "Payment ERROR " ; 
-                        Functions.NetEfoxMessageBox(errorCode, "Payment Error " + sumFP.ToString("F2") + " / " + rSumRound.ToString("F2")); 
+                        Functions.NetEfoxMessageBox(errorCode, "Payment Error " + SumRec.ToString("F2") + " / " + rSumRound.ToString("F2")); 
                         PrintError = errorCode;
                     }
                     else
@@ -162,11 +164,10 @@ namespace eFoxAdmin25
                         {
                             PrintState = "EndReceipt ERROR " + errorCode.ToString() ; 
                             PrintError = errorCode;
+                            return;
                         }
 
-                        // Last-receipt info is read even if ending the receipt failed, and the
-                        // state below then overwrites PrintState and PrintError.
-                        LastRecInfo = this.GetLastRecInfo(sumFP);
+                        LastRecInfo = this.GetLastRecInfo(SumRec);
 
                         // Only registration status 1 reports OK. Any other status is reported as
                         // text, with PrintError left at 0.

@@ -95,7 +95,6 @@ namespace eFoxAdmin25
                     }
                     else
                     {
-                        Functions.NetEFA.oFP.SendSimpleCommand(SimpleCommand.PrintCashIn);
                         return;
                     }
                 }

@@ -78,8 +78,6 @@ namespace eKasaKl22 {
                 // with caret 2 becomes "ac" with caret 1.
                 MT.Text = firstString + secondString;
                 MT.CaretIndex = idx-1;
-                // Cursors.AppStarting is set on every backspace and never reset in this class.
-                MT.Cursor = Cursors.AppStarting;
                 return;
             } else {
                 // This check always holds in this branch, since empty input returned above.

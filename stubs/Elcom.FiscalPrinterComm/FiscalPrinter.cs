@@ -1,14 +1,13 @@
 // STAND-IN for the fiscal printer's communication library, which no package registry serves.
 // It is a plain in-memory printer so that the program runs without a device: no socket or port is
 // opened, a connect succeeds on a well-formed address, and receipts are only kept in memory.
-// Every totalizer reads the sum of the items on the open receipt, and nothing is registered with
-// a server. Replace this project with the real library to drive a real printer.
+// The daily revenue totalizer adds up the items of every receipt ended since the connection was
+// made, every other totalizer reads the sum of the items on the open receipt, and nothing is
+// registered with a server. Replace this project with the real library to drive a real printer.
 using System;
 
 namespace Elcom.FiscalPrinterComm
 {
-    public enum SimpleCommand { PrintCashIn }
-
     public enum EFoxProperty { OperationMode }
 
     public enum FiscalReceiptType { Refund, CustomerDepositPayment, grsfInvoice }
@@ -55,6 +54,7 @@ namespace Elcom.FiscalPrinterComm
         private Boolean receiptOpen;
         private Decimal itemsSum;
         private Decimal paidSum;
+        private Decimal dayRevenue;
         private Int32 receiptNumber;
         private EFoxRegisteredReceiptInfo lastReceipt;
 
@@ -126,6 +126,7 @@ namespace Elcom.FiscalPrinterComm
         {
             if (!receiptOpen) { return NoReceiptOpen; }
             receiptOpen = false;
+            dayRevenue += itemsSum;
             receiptNumber++;
             lastReceipt = new EFoxRegisteredReceiptInfo { MonthlyNumber = receiptNumber, RegistrationStatus = EFoxRegistrationStatus.Registered };
             return 0;
@@ -133,18 +134,13 @@ namespace Elcom.FiscalPrinterComm
 
         public Int32 GetTotalizer(EFoxCounterType counterType, EFoxTotalizerName totalizer, Int32 index, out Decimal value)
         {
-            value = receiptOpen ? itemsSum : 0;
+            value = totalizer == EFoxTotalizerName.DailyTotalRevenueFiscal ? dayRevenue : receiptOpen ? itemsSum : 0;
             return 0;
         }
 
         public Int32 GetLastRegisteredReceiptInfo(out EFoxRegisteredReceiptInfo info)
         {
             info = lastReceipt;
-            return 0;
-        }
-
-        public Int32 SendSimpleCommand(SimpleCommand command)
-        {
             return 0;
         }
 

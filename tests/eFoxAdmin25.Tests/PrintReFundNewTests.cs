@@ -33,9 +33,10 @@ namespace eFoxAdmin25.Tests
         [Fact]
         public void RefundPrintsTheRowsAndReportsTheLastReceipt()
         {
+            FiscalPrinter oFP = Printer();
             DataTable oDt = Items(20m, 1.10m);
             oDt.Rows[1]["MNOZ"] = 1m;
-            PrintReFundNew oRefund = new PrintReFundNew(Printer(), oDt, "UID1");
+            PrintReFundNew oRefund = new PrintReFundNew(oFP, oDt, "UID1");
 
             oRefund.Refund();
 
@@ -47,18 +48,27 @@ namespace eFoxAdmin25.Tests
             Assert.Equal(1, oRefund.LastRecInfo.DOKLAD);
             Assert.Equal(10.50m, oRefund.LastRecInfo.SUMA);
             Assert.False(String.IsNullOrEmpty(oRefund.LastRecInfo.IDTRANSAC));
+
+            // A later refund on the same day pays only its own rows.
+            PrintReFundNew oNext = new PrintReFundNew(oFP, Items(20m), "UID2");
+            oNext.Refund();
+            Assert.Equal(7.00m, oNext.SumRec);
+            Assert.Equal(7.00m, oNext.LastRecInfo.SUMA);
         }
 
         [Fact]
-        public void CheckTaxRateTakesPercentOrMultiplierAndKeepsThePreviousIdForOtherRates()
+        public void CheckTaxRateTakesPercentOrMultiplierAndRefundPrintsNothingForOtherRates()
         {
             DataTable oDt = Items(1.00m, 10m, 5m);
+            PrintReFundNew oRefund = new PrintReFundNew(Printer(), oDt, "");
 
-            new PrintReFundNew(Printer(), oDt, "").CheckTaxRate();
-
+            Assert.False(oRefund.CheckTaxRate());
             Assert.Equal(3, oDt.Rows[0]["VATID"]);
             Assert.Equal(2, oDt.Rows[1]["VATID"]);
-            Assert.Equal(2, oDt.Rows[2]["VATID"]);
+
+            oRefund.Refund();
+            Assert.NotEqual(0, oRefund.PrintError);
+            Assert.Null(oRefund.LastRecInfo);
         }
 
         [Fact]

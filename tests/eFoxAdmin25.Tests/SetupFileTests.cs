@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 
+using Elcom.FiscalPrinterComm;
 using eFoxAdmin25;
 using Xunit;
 
@@ -49,6 +50,11 @@ namespace eFoxAdmin25.Tests
 
             Assert.True(oEFA.FPConnect);
             Assert.Equal("MONITOR", oEFA.FPState);
+
+            // A second call reads the state again through the open connection.
+            oEFA.oFP.BeginFiscalReceipt(FiscalReceiptType.Refund, FiscalReceiptSettings.NonfiscalToEfoxJournal);
+            oEFA.CheckFPState();
+            Assert.Equal("FISCAL_RECEIPT", oEFA.FPState);
         }
 
         [Fact]
