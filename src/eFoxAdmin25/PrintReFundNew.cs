@@ -131,7 +131,8 @@ namespace eFoxAdmin25
                     }
                 }
 
-                // The refund is paid with SumRec, the sum of the rows.
+                // The daily revenue totalizer is read as a check only; the refund is paid with
+                // SumRec, the sum of its own rows.
                 errorCode = oFP.GetTotalizer(EFoxCounterType.MandatoryCounter, EFoxTotalizerName.DailyTotalRevenueFiscal, 0, out decimal sumFP);
 
                 if (errorCode != 0)
