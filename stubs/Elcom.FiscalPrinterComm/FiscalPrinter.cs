@@ -53,7 +53,6 @@ namespace Elcom.FiscalPrinterComm
 
         private Boolean receiptOpen;
         private Decimal itemsSum;
-        private Decimal paidSum;
         private Decimal dayRevenue;
         private Int32 receiptNumber;
         private EFoxRegisteredReceiptInfo lastReceipt;
@@ -99,7 +98,6 @@ namespace Elcom.FiscalPrinterComm
             if (receiptOpen) { return 3; }
             receiptOpen = true;
             itemsSum = 0;
-            paidSum = 0;
             return 0;
         }
 
@@ -117,9 +115,7 @@ namespace Elcom.FiscalPrinterComm
 
         public Int32 Payment(Decimal total, Decimal amount, Int32 paymentType)
         {
-            if (!receiptOpen) { return NoReceiptOpen; }
-            paidSum += amount;
-            return 0;
+            return receiptOpen ? 0 : NoReceiptOpen;
         }
 
         public Int32 EndFiscalReceipt(Boolean Print)
