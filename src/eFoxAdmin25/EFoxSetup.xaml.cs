@@ -120,7 +120,7 @@ namespace eFoxAdmin25
         private void PBTE_Click(object sender, RoutedEventArgs e)
         {
 
-            Boolean vArco = false;
+            Boolean vConnected = false;
             
             int errorCode = 0;
             string errorMessage = "";
@@ -134,9 +134,9 @@ namespace eFoxAdmin25
             {
                 if (RBNET.IsChecked == true)
                 {
-                    String cMestoPripojenia = IPA.Text.Trim();
+                    String cIpAdresa = IPA.Text.Trim();
 
-                    vArco = FiscalPrinter.TryConnectTcp(cMestoPripojenia, out fiscalPrinter, out errorCode, out errorMessage, out systemErrorMessage);
+                    vConnected = FiscalPrinter.TryConnectTcp(cIpAdresa, out fiscalPrinter, out errorCode, out errorMessage, out systemErrorMessage);
                 }
                 else
                 {
@@ -147,7 +147,7 @@ namespace eFoxAdmin25
 
                     if (RBUSB.IsChecked == true)
                     {
-                        vArco = FiscalPrinter.TryConnectUsb(cPort, out fiscalPrinter, out errorCode, out errorMessage, out systemErrorMessage);
+                        vConnected = FiscalPrinter.TryConnectUsb(cPort, out fiscalPrinter, out errorCode, out errorMessage, out systemErrorMessage);
                     }
                     else
                     {
@@ -156,11 +156,11 @@ namespace eFoxAdmin25
                         nBaud = (int)Convert.ToInt64(BAUDR.Text);
                         nLiAd = Convert.ToByte(LINKA.Text);
 
-                        vArco = FiscalPrinter.TryConnectRS232(cPort, nBaud, nLiAd, out fiscalPrinter, out errorCode, out errorMessage, out systemErrorMessage);
+                        vConnected = FiscalPrinter.TryConnectRS232(cPort, nBaud, nLiAd, out fiscalPrinter, out errorCode, out errorMessage, out systemErrorMessage);
                     }
                 }
 
-                if (!vArco)
+                if (!vConnected)
                 {
                     Functions.NetEfoxMessageBox("Error code :" + errorCode.ToString() + "  LibErrorMess.:" + errorMessage + " System Error:" + systemErrorMessage, "Connection ERROR");
                 }

@@ -82,7 +82,7 @@ namespace eFoxAdmin25
             String cPort = "COM" + f_Ini.GetString("EFOX", "EPORT", "1").Trim();
 
 
-            Boolean vArco = false;
+            Boolean vConnected = false;
 
             int errorCode = 0;
             string errorMessage = "";
@@ -90,23 +90,23 @@ namespace eFoxAdmin25
 
             try
             {
-                // An unknown or empty connection type matches no case, so vArco stays false and a
-                // connection error is reported.
+                // An unknown or empty connection type matches no case, so vConnected stays false and
+                // a connection error is reported.
                 switch (cVal.ToUpper())
                 {
                     case "USB":
-                        vArco = FiscalPrinter.TryConnectUsb(cPort, out oFP, out errorCode, out errorMessage, out systemErrorMessage);
+                        vConnected = FiscalPrinter.TryConnectUsb(cPort, out oFP, out errorCode, out errorMessage, out systemErrorMessage);
                         break;
 
                     case "COM":
                         Int32 nBaud = Convert.ToInt32(f_Ini.GetString("EFOX", "BAUDRATE", "115200"));
                         Byte nLiAd = Convert.ToByte(f_Ini.GetString("EFOX", "LINKADR", "2"));
-                        vArco = FiscalPrinter.TryConnectRS232(cPort, nBaud, nLiAd, out oFP, out errorCode, out errorMessage, out systemErrorMessage);
+                        vConnected = FiscalPrinter.TryConnectRS232(cPort, nBaud, nLiAd, out oFP, out errorCode, out errorMessage, out systemErrorMessage);
                         break;
 
                     case "NET":
-                        String cMestoPripojenia = f_Ini.GetString("EFOX", "IPADRESA", "192.168.0.100:49999");
-                        vArco = FiscalPrinter.TryConnectTcp(cMestoPripojenia, out oFP, out errorCode, out errorMessage, out systemErrorMessage);
+                        String cIpAdresa = f_Ini.GetString("EFOX", "IPADRESA", "192.168.0.100:49999");
+                        vConnected = FiscalPrinter.TryConnectTcp(cIpAdresa, out oFP, out errorCode, out errorMessage, out systemErrorMessage);
                         break;
 
                 }
@@ -118,10 +118,10 @@ namespace eFoxAdmin25
             }
 
             // This assignment overrides the false set in the catch above, but after an exception
-            // vArco is still false.
-            this.FPConnect = vArco;
+            // vConnected is still false.
+            this.FPConnect = vConnected;
 
-            if (!vArco)
+            if (!vConnected)
             {
                 Functions.NetEfoxMessageBox("Error code :" + errorCode.ToString() + "  LibErrorMess.:" + errorMessage + " System Error:" + systemErrorMessage, "Connection Error...");
 

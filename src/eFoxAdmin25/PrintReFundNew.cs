@@ -194,19 +194,19 @@ namespace eFoxAdmin25
 
             int errorCode = oFP.GetLastRegisteredReceiptInfo(out oLRI);
 
-            EFoxLRInfo oLastRetail = new EFoxLRInfo();
+            EFoxLRInfo oLastRecInfo = new EFoxLRInfo();
 
             // A null result gives REGSTATUS -1, and Refund then reports "-1" as its state.
             if (oLRI == null)
             {
-                oLastRetail.REGSTATUS = -1; Functions.NetEfoxMessageBox(PrintError.ToString(), Convert.ToString(PrintState));
-                return oLastRetail;
+                oLastRecInfo.REGSTATUS = -1; Functions.NetEfoxMessageBox(PrintError.ToString(), Convert.ToString(PrintState));
+                return oLastRecInfo;
             }
             else
             {
 
                 // The date is taken from the local clock at this moment, not from the printer.
-                oLastRetail.DATUM = System.DateTime.Today.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
+                oLastRecInfo.DATUM = System.DateTime.Today.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
 
                 Int32 vDoklad = 0;
 
@@ -217,18 +217,18 @@ namespace eFoxAdmin25
                 }
                 catch {  vDoklad = 0; }
 
-                oLastRetail.DOKLAD = vDoklad;
-                oLastRetail.REGSTATUS = (Int32)oLRI.RegistrationStatus;
-                oLastRetail.RECUID = oLRI.Uid;
-                oLastRetail.OKP = oLRI.Okp;
-                oLastRetail.PKP = oLRI.Pkp;
-                oLastRetail.EKASAERROR = oLRI.ServerErrorCode;
-                oLastRetail.EKASAERRORTEXT = oLRI.ServerErrorMessage;
-                oLastRetail.IDTRANSAC = TCID;
+                oLastRecInfo.DOKLAD = vDoklad;
+                oLastRecInfo.REGSTATUS = (Int32)oLRI.RegistrationStatus;
+                oLastRecInfo.RECUID = oLRI.Uid;
+                oLastRecInfo.OKP = oLRI.Okp;
+                oLastRecInfo.PKP = oLRI.Pkp;
+                oLastRecInfo.EKASAERROR = oLRI.ServerErrorCode;
+                oLastRecInfo.EKASAERRORTEXT = oLRI.ServerErrorMessage;
+                oLastRecInfo.IDTRANSAC = TCID;
 
-                oLastRetail.SUMA = xSuma;
+                oLastRecInfo.SUMA = xSuma;
                 
-                return oLastRetail;
+                return oLastRecInfo;
             
             
             }

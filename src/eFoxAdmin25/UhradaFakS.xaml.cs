@@ -52,16 +52,16 @@ namespace eFoxAdmin25 {
             EFoxItemValues CItem = Functions.MEFoxItems( ItemName, Suma, gTaxGr, Qty, SpecialRegulationType.NoError, Suma );
             err = Functions.NetEFA.oFP.SaleItem( ReceiptItemType.ritStorno, CItem );
             if ( err != 0 ) { Functions.NetEfoxMessageBox( err, "printRecItemRefund - faktura" ); return; }
-            decimal payTyp0;
+            decimal cashTotal;
             // The cash payment totalizer read from the printer, not the typed sum, is what gets
             // paid out.
-            err = Functions.NetEFA.oFP.GetTotalizer( EFoxCounterType.ctPayment, EFoxTotalizerName.ptCash, 0, out payTyp0 );
+            err = Functions.NetEFA.oFP.GetTotalizer( EFoxCounterType.ctPayment, EFoxTotalizerName.ptCash, 0, out cashTotal );
             if ( err != 0 ) { Functions.NetEfoxMessageBox( err, "printRecItemRefund - faktura" ); return; }
             decimal payAm = 0; 
             // If this fails the receipt is left open, since the method returns before
             // EndFiscalReceipt.
-            err = Functions.NetEFA.oFP.Payment( payTyp0, payTyp0, 1 );
-            if ( err != 0 ) { Functions.NetEfoxMessageBox( err, "Payment Error " + payTyp0.ToString( "F2" ) + " / " + payAm.ToString( "F2" )  ); return; }
+            err = Functions.NetEFA.oFP.Payment( cashTotal, cashTotal, 1 );
+            if ( err != 0 ) { Functions.NetEfoxMessageBox( err, "Payment Error " + cashTotal.ToString( "F2" ) + " / " + payAm.ToString( "F2" )  ); return; }
 
             err = Functions.NetEFA.oFP.EndFiscalReceipt( Print: true );
             if ( err != 0 ) { Functions.NetEfoxMessageBox( err, "End rec. - Faktura" ); }
