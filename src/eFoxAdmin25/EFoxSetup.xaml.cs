@@ -59,7 +59,7 @@ namespace eFoxAdmin25
             // The network address is a host and port pair in the form ip:port, and that is also
             // the format TryConnectTcp expects in the IPA box.
             cVal = f_Ini.GetString("EFOX", "IPADRESA", "192.168.0.100:49999");
-            IPA.Text = cVal.ToString();
+            IPA.Text = cVal;
         }
 
         private void GetComPort()

@@ -38,15 +38,15 @@ namespace eFoxAdmin25
                     if (errorCode != 0) { Functions.NetEfoxMessageBox(errorCode, "Check FP State.."); return; }
 
                     // Modes 1 to 4 map to printer states, and any other value gives UNKNOW.
-                    switch (Mode.ToString())
+                    switch (Mode)
                     {
-                        case "1":
+                        case 1:
                             FPState = "MONITOR"; break;
-                        case "2":
+                        case 2:
                             FPState = "FISCAL_RECEIPT"; break;
-                        case "3":
+                        case 3:
                             FPState = "FISCAL_RECEIPT_TOTAL"; break;
-                        case "4":
+                        case 4:
                             FPState = "FISCAL_RECEIPT_ENDING"; break;
                         default:
                             FPState = "UNKNOW"; break;

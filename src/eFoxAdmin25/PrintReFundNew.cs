@@ -117,9 +117,7 @@ namespace eFoxAdmin25
                     {
                         POZ = "";
                     }
-                    SpecialRegulationType xSR = (SpecialRegulationType)(-1);
-
-                    EFoxItemValues oIV = Functions.MEFoxItems(cNaz, nSum, nTax, Convert.ToDecimal(tblRow["MNOZ"]), xSR, Convert.ToDecimal(tblRow["PREDAJ"]), POZ, cUID);
+                    EFoxItemValues oIV = Functions.MEFoxItems(cNaz, nSum, nTax, Convert.ToDecimal(tblRow["MNOZ"]), (SpecialRegulationType)(-1), Convert.ToDecimal(tblRow["PREDAJ"]), POZ, cUID);
                     errorCode = oFP.SaleItem(ReceiptItemType.PLUItemWithVatID, oIV);
 
                     if (errorCode != 0)
@@ -142,11 +140,9 @@ namespace eFoxAdmin25
                 }
                 else
                 {
-                    decimal rSumRound = 0;
-
                     // The cash payment uses the rounded value, while the receipt total stays
                     // unrounded.
-                    rSumRound = Functions.NetEkasaRound(SumRec);
+                    decimal rSumRound = Functions.NetEkasaRound(SumRec);
 
                     errorCode = oFP.Payment(SumRec, rSumRound, 1);
 
@@ -199,7 +195,7 @@ namespace eFoxAdmin25
             // A null result gives REGSTATUS -1, and Refund then reports "-1" as its state.
             if (oLRI == null)
             {
-                oLastRecInfo.REGSTATUS = -1; Functions.NetEfoxMessageBox(PrintError.ToString(), Convert.ToString(PrintState));
+                oLastRecInfo.REGSTATUS = -1; Functions.NetEfoxMessageBox(PrintError.ToString(), PrintState);
                 return oLastRecInfo;
             }
             else

@@ -181,8 +181,8 @@ namespace eFoxAdmin25
             String cFN = "";
             // The file name holds the year and a zero-padded month, for example MDUREC202403.MDU,
             // so each month writes to its own file.
-            String xYear = System.DateTime.Today.Year.ToString().Trim();
-            String xMonth = System.DateTime.Today.Month.ToString().Trim();
+            String xYear = System.DateTime.Today.Year.ToString();
+            String xMonth = System.DateTime.Today.Month.ToString();
 
             if (xMonth.Length == 1) { xMonth = "0" + xMonth; }
             // Any type other than REC or ITEMS leaves the name empty, and the path then points at

@@ -22,7 +22,7 @@ namespace eFoxAdmin25 {
             // Tax group 5 is used for every storno line from this screen.
             const int gTaxGr = 5;
             int err;
-            decimal Qty = 1, Cena, Suma;
+            decimal Qty = 1, Suma;
             try {
                 // The decimal point becomes a comma before parsing, so this expects a
                 // comma-decimal culture; unparsable text lands in the catch and zero or less is
@@ -38,8 +38,7 @@ namespace eFoxAdmin25 {
             }
             // Only the answer "Ano" goes ahead; any other answer closes the window without
             // printing.
-            if ( Functions.TextBoxAN( "Storno - uhrada fak....", "Skutočne chcete vykonať STORNO úhrady faktúri?" ) == "Ano" ) { }
-            else {
+            if ( Functions.TextBoxAN( "Storno - uhrada fak....", "Skutočne chcete vykonať STORNO úhrady faktúri?" ) != "Ano" ) {
                 Close();
                 return;
             }
