@@ -131,7 +131,7 @@ namespace eFoxAdmin25
 
                 // The daily revenue totalizer is read as a check only; the refund is paid with
                 // SumRec, the sum of its own rows.
-                errorCode = oFP.GetTotalizer(EFoxCounterType.MandatoryCounter, EFoxTotalizerName.DailyTotalRevenueFiscal, 0, out decimal sumFP);
+                errorCode = oFP.GetTotalizer(EFoxCounterType.MandatoryCounter, EFoxTotalizerName.DailyTotalRevenueFiscal, 0, out _);
 
                 if (errorCode != 0)
                 {
